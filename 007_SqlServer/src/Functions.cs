@@ -1,0 +1,7 @@
+using System.CodeDom;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+
+public static class Functions
+{
+}
