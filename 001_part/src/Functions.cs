@@ -1,7 +1,7 @@
 using System;
 using MySqlConnector;
 
-public static class Functions
+public static partial class Functions
 {
     public static void Start()
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds no members, so it adds nothing to callers.
 /// </summary>
-public static class Functions
+public static partial class Functions
 {
 
 }

@@ -169,7 +169,7 @@ namespace ObvaRo.Tools.Oracle
         {
             String cResult;
             OracleConnectionStringBuilder oBuilder = new OracleConnectionStringBuilder();
-            oBuilder.DataSource = OraHelper.BuildConnectDescriptor(cServer, 0, cDatabaseName);
+            oBuilder.DataSource = new OracleConnectionStringBuilder(OraHelper.BuildConnectDescriptor(cServer, 1521, cDatabaseName)).DataSource;
             oBuilder.UserID = cUser;
             oBuilder.Password = cPassword;
             oBuilder.MaxPoolSize = 20;

@@ -2,6 +2,6 @@ using System.CodeDom;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 
-public static class Functions
+public static partial class Functions
 {
 }
