@@ -39,10 +39,6 @@ namespace Advantage.Data.Provider
 
         private SQLiteCommand CreateSQLiteCommand()
         {
-            if (_oConnection == null || _oConnection.SQLiteConnection == null)
-            {
-                throw new InvalidOperationException("The connection is not open.");
-            }
             Dispose();
             _oCommand = new SQLiteCommand(CommandText, _oConnection.SQLiteConnection);
             return _oCommand;

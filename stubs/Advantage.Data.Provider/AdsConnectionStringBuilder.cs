@@ -9,32 +9,23 @@ namespace Advantage.Data.Provider
     {
         public string DataSource
         {
-            get { return GetString("Data Source"); }
+            get { return Convert.ToString(this["Data Source"]); }
             set { this["Data Source"] = value; }
         }
 
         public string TableType
         {
-            get { return GetString("TableType"); }
             set { this["TableType"] = value; }
         }
 
         public string CharType
         {
-            get { return GetString("CharType"); }
             set { this["CharType"] = value; }
         }
 
         public bool TrimTrailingSpaces
         {
-            get { return Convert.ToBoolean(GetString("TrimTrailingSpaces") ?? "false"); }
             set { this["TrimTrailingSpaces"] = value; }
-        }
-
-        private string GetString(string cKey)
-        {
-            object oValue;
-            return TryGetValue(cKey, out oValue) ? Convert.ToString(oValue) : null;
         }
     }
 }

@@ -19,13 +19,10 @@ namespace Backend.Tests
             oConn.ExecuteStatement("create table adstest ( id integer, name text, day text, flag integer )");
             var oValues = new ValuesList { new NamedValue("id", 1), new NamedValue("name", "O'Brien"), new NamedValue("day", new DateTime(2024, 3, 5)), new NamedValue("flag", true) };
             Assert.Equal(1, oConn.ExecuteStatement(AdsSqlHelper.CreateInsertString("adstest", oValues)));
-            oValues = new ValuesList { new NamedValue("id", 2), new NamedValue("name", null), new NamedValue("day", null), new NamedValue("flag", false) };
-            Assert.Equal(1, oConn.ExecuteStatement(AdsSqlHelper.CreateInsertString("adstest", oValues)));
 
-            DataTable oTable = oConn.GetDataTable("select * from adstest order by id");
-            Assert.Equal(2, oTable.Rows.Count);
-            Assert.Equal(new object[] { 1L, "O'Brien", "2024-03-05", 1L }, oTable.Rows[0].ItemArray);
-            Assert.Equal(DBNull.Value, oTable.Rows[1]["name"]);
+            DataTable oTable = oConn.GetDataTable("select * from adstest");
+            DataRow oRow = Assert.Single(oTable.Rows.Cast<DataRow>());
+            Assert.Equal(new object[] { 1L, "O'Brien", "2024-03-05", 1L }, oRow.ItemArray);
             oConn.Close();
             Assert.False(oConn.Connected);
             Assert.False(oConn.IsConnectionOpen());

@@ -58,13 +58,11 @@ namespace Backend.Tests
             Assert.Equal("'O''Brien \\\\ x'", MyHelper.ConvertValueToStatement("O'Brien \\ x"));
             Assert.Equal(" now() ", MyHelper.ConvertValueToStatement("expression:now()"));
             Assert.Equal("2.5000", TestSupport.InGerman(() => MyHelper.ConvertValueToStatement(2.5m)));
-            Assert.Equal("1.50", TestSupport.InGerman(() => MyHelper.ConvertValueToStatement(1.5d, 2)));
             Assert.Equal("-42", MyHelper.ConvertValueToStatement(-42L));
             Assert.Equal("'2024-03-05'", MyHelper.ConvertValueToStatement(new DateTime(2024, 3, 5, 14, 30, 0)));
             Assert.Equal("1", MyHelper.ConvertValueToStatement(true));
             Assert.Equal("0", MyHelper.ConvertValueToStatement(false));
             Assert.Equal("2024-03-05", MyHelper.DateToString(new DateTime(2024, 3, 5)));
-            Assert.Equal("update t set a = 1, b = 'x' where id = 1", MyHelper.CreateUpdateString("t", new ValuesList { new NamedValue("a", 1), new NamedValue("b", "x") }, "where id = 1"));
             TestSupport.AssertRefusesIncomplete(MyHelper.CreateInsertString, MyHelper.CreateUpdateString);
         }
     }

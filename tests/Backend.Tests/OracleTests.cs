@@ -49,8 +49,9 @@ namespace Backend.Tests
             Assert.Equal("1", OraHelper.ConvertValueToStatement(true));
             Assert.Equal("0", OraHelper.ConvertValueToStatement(false));
             Assert.Equal("to_date('20240305','YYYYMMDD')", OraHelper.DateToString(new DateTime(2024, 3, 5)));
-            Assert.Contains("(PORT=1521)", OraHelper.BuildConnectionStringMan("dbhost", 0, "XE", "scott", "tiger"));
-            Assert.EndsWith("User Id=scott;Password=tiger;", OraHelper.BuildConnectionStringMan("dbhost", 0, "XE", "scott", "tiger"));
+            string cManual = OraHelper.BuildConnectionStringMan("dbhost", 0, "XE", "scott", "tiger");
+            Assert.Contains("(PORT=1521)", cManual);
+            Assert.EndsWith("User Id=scott;Password=tiger;", cManual);
             TestSupport.AssertRefusesIncomplete(OraHelper.CreateInsertString, OraHelper.CreateUpdateString);
         }
     }
