@@ -148,9 +148,6 @@ namespace ObvaRo.Tools.XlsxFile
 			else 
 			try
 			{
-				// Indexing from 1 relies on IsWorksheets1Based, which OpenFile sets but
-				// CreatePackage does not, so sheet numbers can mean different things for a new
-				// package.
 				oSheet = new XlsxSheet(_oPackage.Workbook.Worksheets[nSheet]);
 			}
 			catch (Exception oException)
@@ -282,6 +279,7 @@ namespace ObvaRo.Tools.XlsxFile
 					_oPackage = null;
 				}
 				_oPackage = new ExcelPackage();
+				_oPackage.Compatibility.IsWorksheets1Based = true;
 				lReturn = true;
 			}
             catch (Exception oException)

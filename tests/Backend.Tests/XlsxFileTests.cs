@@ -53,6 +53,18 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void NewPackage_GetSheet_CountsFromOne()
+        {
+            var oFile = new XlsxFile();
+            Assert.True(oFile.CreatePackage());
+            oFile.AddSheet("A");
+            oFile.AddSheet("B");
+            Assert.Equal("A", oFile.GetSheet(1).SheetName);
+            Assert.Equal("B", oFile.GetSheet(2).SheetName);
+            oFile.Dispose();
+        }
+
+        [Fact]
         public void FailedCalls_SetErrorNumberAndText()
         {
             var oFile = new XlsxFile();
