@@ -12,7 +12,7 @@ public static partial class Functions
     {
         try
         {
-            MySqlConnection conn = new MySqlConnection();
+            using MySqlConnection conn = new MySqlConnection();
             MySqlConnectionStringBuilder sb = new MySqlConnectionStringBuilder();
             sb.Server = "localhost";
             sb.Database = "summit";

@@ -70,6 +70,7 @@ namespace ObvaRo.Tools.MySQL
 			{
 			_cConnString = cConnString ;
 
+			Close() ;
 			_oConnection                  = new MySqlConnection() ;
 			_oConnection.ConnectionString = cConnString ;
 
@@ -107,7 +108,7 @@ namespace ObvaRo.Tools.MySQL
 
 	public int ExecuteStatement(string cStatement)
 		{
-		var cmd      = new MySqlCommand(cStatement , this._oConnection) ;
+		using var cmd = new MySqlCommand(cStatement , this._oConnection) ;
 		int nRecords = cmd.ExecuteNonQuery() ;
 
 		return(nRecords) ;
@@ -137,7 +138,7 @@ namespace ObvaRo.Tools.MySQL
 			{
 
 
-			MySqlDataAdapter da = new MySqlDataAdapter(cSelect , this.Connection) ;
+			using MySqlDataAdapter da = new MySqlDataAdapter(cSelect , this.Connection) ;
 			var              ds = new DataSet() ;
 			da.Fill(ds) ;
 			t  = ds.Tables[0] ;
@@ -174,7 +175,7 @@ namespace ObvaRo.Tools.MySQL
 
 	public bool Initialize()
 		{
-		this._cSchema     = "public" ;
+		this._cSchema     = null ;
 
 		return(true) ;
 		}
@@ -185,7 +186,7 @@ namespace ObvaRo.Tools.MySQL
 		bool lExists    = false ;
 		string         cSql ;
 		DataRow        o ;
-		cSql        = string.Format("select count( * ) as tablecount from information_schema.tables where table_schema = '{1}' and table_name = '{0}'" , MyHelper.FixSQL(cTableName ?? "") , MyHelper.FixSQL(_cSchema ?? "")) ;
+		cSql        = string.Format("select count( * ) as tablecount from information_schema.tables where table_schema = '{1}' and table_name = '{0}'" , MyHelper.FixSQL(cTableName ?? "") , MyHelper.FixSQL(_cSchema ?? this._oConnection?.Database ?? "")) ;
 		Debug.WriteLine(cSql) ;
 		DataTable t = this.GetDataTable(cSql) ;
 		if ((t != null) && (t.Rows.Count > 0))
@@ -210,7 +211,7 @@ namespace ObvaRo.Tools.MySQL
 		{
 		List<string> ret ;
 		DataTable    dt ;
-		string       cSql = string.Format("select distinct table_name as tablename from information_schema.tables where table_schema = '{0}' order by table_name" , MyHelper.FixSQL(this._cSchema ?? "")) ;
+		string       cSql = string.Format("select distinct table_name as tablename from information_schema.tables where table_schema = '{0}' order by table_name" , MyHelper.FixSQL(this._cSchema ?? this._oConnection?.Database ?? "")) ;
 
 		dt  = GetDataTable(cSql) ;
 		ret = new List<string>() ;

@@ -78,6 +78,7 @@ namespace ObvaRo.Tools.Oracle
         {
             try
             {
+                Close();
                 _oConnection = new OracleConnection();
                 _oConnection.ConnectionString = cConnString;
                 _oConnection.Open();
@@ -125,11 +126,10 @@ namespace ObvaRo.Tools.Oracle
 
         public int ExecuteStatement(string cStatement)
         {
-            OracleCommand command;
             int i = -1;
             try
             {
-                command = new OracleCommand(cStatement, _oConnection);
+                using OracleCommand command = new OracleCommand(cStatement, _oConnection);
                 i = command.ExecuteNonQuery();
             }
             catch(Exception e)
@@ -157,14 +157,13 @@ namespace ObvaRo.Tools.Oracle
 
         public DataTable GetDataTable(String cSelect)
         {
-            OracleDataAdapter daCommand;
             DataSet ds;
             DataTable dt = null;
 
             try
             {
 
-                daCommand = new OracleDataAdapter(cSelect, this.Connection);
+                using OracleDataAdapter daCommand = new OracleDataAdapter(cSelect, this.Connection);
                 ds = new DataSet();
                 daCommand.Fill(ds);
                 dt = ds.Tables[0];

@@ -160,7 +160,7 @@ namespace ObvaRo.Tools.Oracle
             string cResult;
             StringBuilder excmemosql = new StringBuilder(oValue.ToString());
             excmemosql.Replace("'", "''");
-            excmemosql.Replace("\r\n", "\\n");
+            excmemosql.Replace("\r\n", "\n");
             cResult = excmemosql.ToString();
             return cResult;
         }

@@ -93,6 +93,7 @@ namespace ObvaRo.Tools.PostgreSQL
 
             try
             {
+                Close();
                 _oConnection = new NpgsqlConnection();
                 _oConnection.ConnectionString = cConnString;
 
@@ -138,7 +139,7 @@ namespace ObvaRo.Tools.PostgreSQL
 
             try
             {
-                var oCmd = new NpgsqlCommand(cStatement, _oConnection);
+                using var oCmd = new NpgsqlCommand(cStatement, _oConnection);
                 nRecords = oCmd.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -174,7 +175,7 @@ namespace ObvaRo.Tools.PostgreSQL
 
             try
             {
-                NpgsqlDataAdapter oCommand = new NpgsqlDataAdapter(cSelect, Connection);
+                using NpgsqlDataAdapter oCommand = new NpgsqlDataAdapter(cSelect, Connection);
                 DataSet lDS = new DataSet();
 
                 oCommand.Fill(lDS);

@@ -130,6 +130,10 @@ namespace ObvaRo.Tools.PostgreSQL
             sb.Username = cUser;
             sb.Password = cPassword;
             sb.MaxAutoPrepare = 0;
+            if (!String.IsNullOrEmpty(cRole))
+            {
+                sb.Options = "-c role=" + cRole;
+            }
 
             sb.CommandTimeout = 300;
             cConnString = sb.ToString();
@@ -264,7 +268,7 @@ namespace ObvaRo.Tools.PostgreSQL
 
             StringBuilder sBuilder = new StringBuilder(oValue.ToString());
             sBuilder.Replace("'", "''");
-            sBuilder.Replace("\r\n", "\\n");
+            sBuilder.Replace("\r\n", "\n");
 
             cReturn = sBuilder.ToString();
 

@@ -47,13 +47,13 @@ namespace ObvaRo.Tools.SQLite
 
 		}
 		/// <summary>
-		/// Each call replaces _oConnection without closing the previous one, so call Close first
-		/// when reconnecting.
+		/// Each call closes the previous connection before it opens the new one.
 		/// </summary>
 		public bool Connect(string ConnString)
 		{
 			try
 			{
+                Close();
                 _oConnection = new SQLiteConnection();
                 _oConnection.ConnectionString = ConnString;
                 _oConnection.Open();
@@ -91,7 +91,7 @@ namespace ObvaRo.Tools.SQLite
 		/// </summary>
 		public int ExecuteStatement(string cStatement)
 		{
-			SQLiteCommand oCmd = new SQLiteCommand(cStatement, _oConnection);
+			using SQLiteCommand oCmd = new SQLiteCommand(cStatement, _oConnection);
 			int nResult = oCmd.ExecuteNonQuery();
 			return nResult;
 		}
@@ -116,13 +116,12 @@ namespace ObvaRo.Tools.SQLite
 		/// </summary>
 		public DataTable GetDataTable(string cSelect)
 		{
-			SQLiteDataAdapter oAdapter;
 			DataSet oDataSet;
 			DataTable oDataTable = null;
 
 			try
 			{
-				oAdapter = new SQLiteDataAdapter(cSelect, this.Connection);
+				using SQLiteDataAdapter oAdapter = new SQLiteDataAdapter(cSelect, this.Connection);
 				oDataSet = new DataSet();
 				oAdapter.Fill(oDataSet);
 

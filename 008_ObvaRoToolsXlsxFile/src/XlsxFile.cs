@@ -21,8 +21,8 @@ namespace ObvaRo.Tools.XlsxFile
 		#region Variablen
 
 		/// <summary>
-		/// Set only after a successful open; FileName hides it while no package is loaded, and
-		/// CreatePackage leaves the previous value in place.
+		/// Set after a successful open and cleared by CreatePackage; FileName hides it while no
+		/// package is loaded.
 		/// </summary>
 		protected string _cFileName;
 
@@ -189,10 +189,10 @@ namespace ObvaRo.Tools.XlsxFile
 				// Datei existiert 
 				try // weil FileInfo() Fehler auslöst, wenn "fa?.xlsx"
 				{
-					// The old package is dropped without Dispose, so its file stays held until the
-					// garbage collector finalises it.
+					// The old package is disposed, so its file is released at once.
 					if (_oPackage != null)
 						{
+							_oPackage.Dispose();
 							_oPackage = null;
 						}
 					oInfo = new FileInfo(cFileName); // crasht bei "fa?.xlsx"
@@ -273,13 +273,15 @@ namespace ObvaRo.Tools.XlsxFile
 			var lReturn = false;
 			try
 			{
-				// As in OpenFile, a previous package is released without Dispose.
+				// As in OpenFile, a previous package is disposed.
 				if (_oPackage != null)
 				{
+					_oPackage.Dispose();
 					_oPackage = null;
 				}
 				_oPackage = new ExcelPackage();
 				_oPackage.Compatibility.IsWorksheets1Based = true;
+				_cFileName = "";
 				lReturn = true;
 			}
             catch (Exception oException)

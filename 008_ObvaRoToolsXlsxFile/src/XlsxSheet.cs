@@ -54,10 +54,9 @@ namespace ObvaRo.Tools.XlsxFile
 		{
 			get
 			{
-				if (IsValid)
+				// Dimension is null on a sheet with no cells, which counts as 0 rows.
+				if (IsValid && null != _oSheet.Dimension)
 				{
-					// Dimension is null on a sheet with no cells; the resulting exception is not
-					// caught and reaches the caller.
 					return _oSheet.Dimension.End.Row;
 				}
 				else
@@ -75,9 +74,8 @@ namespace ObvaRo.Tools.XlsxFile
 		{
 			get
 			{
-				if (IsValid)
+				if (IsValid && null != _oSheet.Dimension)
 				{
-					// Same null Dimension case as NumRows for an empty sheet.
 					return _oSheet.Dimension.End.Column;
 				}
 				else
@@ -189,9 +187,7 @@ namespace ObvaRo.Tools.XlsxFile
 				catch (Exception oException)
 				{
 					_nErrorNumber = 9;
-					// oValue.ToString() throws if oValue is null, and that exception would escape
-					// this catch block.
-					_cErrorText = string.Format(EPPlusMessages.GetMessage(_nErrorNumber), oValue.ToString(), nRow.ToString(), nCol.ToString(), oException.Message);
+					_cErrorText = string.Format(EPPlusMessages.GetMessage(_nErrorNumber), Convert.ToString(oValue), nRow.ToString(), nCol.ToString(), oException.Message);
 				}
 			}
 			else
@@ -235,12 +231,8 @@ namespace ObvaRo.Tools.XlsxFile
 		/// </summary>
 		public void Dispose()
 		{
-			// Disposing the worksheet affects the underlying sheet, not only this wrapper, so
-			// disposing one wrapper can touch others that share it.
-			if (IsValid)
-			{
-				_oSheet.Dispose();
-			}
+			// The worksheet belongs to the package and is released with it (XlsxFile.Dispose);
+			// only this wrapper lets go of it, so other wrappers and a later save keep its cells.
 			_oSheet = null;
 		}
 

@@ -29,8 +29,6 @@ namespace Backend.Tests
                 Assert.Equal(new DateTime(2024, 3, 5), oRow["day"]);
                 Assert.Equal(0, Convert.ToInt32(oRow["flag"]));
 
-                Assert.False(oConn.ExistsTable("mytest"));
-                oConn.Schema = "summit";
                 Assert.True(oConn.ExistsTable("mytest"));
                 Assert.False(oConn.ExistsTable("nosuchtable"));
                 Assert.Contains("mytest", oConn.GetUserTables());

@@ -41,7 +41,7 @@ namespace Backend.Tests
         {
             Assert.Equal("null", OraHelper.ConvertValueToStatement(null));
             Assert.Equal("null", OraHelper.ConvertValueToStatement(DBNull.Value));
-            Assert.Equal("'O''Brien\\n'", OraHelper.ConvertValueToStatement("O'Brien\r\n"));
+            Assert.Equal("'O''Brien\n'", OraHelper.ConvertValueToStatement("O'Brien\r\n"));
             Assert.Equal(" sysdate ", OraHelper.ConvertValueToStatement("expression:sysdate"));
             Assert.Equal("2.5000", TestSupport.InGerman(() => OraHelper.ConvertValueToStatement(2.5m)));
             Assert.Equal("42", OraHelper.ConvertValueToStatement(42u));

@@ -17,14 +17,14 @@ namespace Backend.Tests
                 Assert.True(oConn.Connected, oConn.LastError);
                 oConn.ExecuteStatement("drop table if exists pgtest");
                 Assert.Equal(-1, oConn.ExecuteStatement("create table pgtest ( id integer, name varchar(40), amount numeric(10,4), day date, flag boolean )"));
-                var oValues = new ValuesList { new NamedValue("id", 1), new NamedValue("name", "O'Brien"), new NamedValue("amount", 2.5m), new NamedValue("day", new DateTime(2024, 3, 5)), new NamedValue("flag", true) };
+                var oValues = new ValuesList { new NamedValue("id", 1), new NamedValue("name", "O'Brien\r\nSr"), new NamedValue("amount", 2.5m), new NamedValue("day", new DateTime(2024, 3, 5)), new NamedValue("flag", true) };
                 Assert.Equal(1, oConn.ExecuteStatement(PGHelper.CreateInsertString("pgtest", oValues)));
                 var oChanges = new ValuesList { new NamedValue("amount", 7.25), new NamedValue("flag", false) };
                 Assert.Equal(1, oConn.ExecuteStatement(PGHelper.CreateUpdateString("pgtest", oChanges, "where id = 1")));
 
                 DataTable oTable = oConn.GetDataTable("select * from pgtest");
                 DataRow oRow = Assert.Single(oTable.Rows.Cast<DataRow>());
-                Assert.Equal("O'Brien", oRow["name"]);
+                Assert.Equal("O'Brien\nSr", oRow["name"]);
                 Assert.Equal(7.25m, oRow["amount"]);
                 Assert.Equal(new DateTime(2024, 3, 5), oRow["day"]);
                 Assert.Equal(false, oRow["flag"]);
@@ -33,6 +33,16 @@ namespace Backend.Tests
                 Assert.False(oConn.ExistsTable("nosuchtable"));
                 Assert.Contains("pgtest", oConn.GetUserTables());
                 oConn.ExecuteStatement("drop table pgtest");
+            }
+        }
+
+        [Fact]
+        public void OpenConnection_WithRole_ActsAsThatRole()
+        {
+            using (var oConn = new PGConnection())
+            {
+                Assert.True(oConn.OpenConnection("localhost", "summit", "summituser", TestSupport.Password, "summitreader"), oConn.LastError);
+                Assert.Equal("summitreader", oConn.GetDataTable("select current_user as u").Rows[0]["u"]);
             }
         }
 
@@ -62,7 +72,7 @@ namespace Backend.Tests
         {
             Assert.Equal("null", PGHelper.ConvertValueToStatement(null));
             Assert.Equal("null", PGHelper.ConvertValueToStatement(DBNull.Value));
-            Assert.Equal("'O''Brien\\n'", PGHelper.ConvertValueToStatement("O'Brien\r\n"));
+            Assert.Equal("'O''Brien\n'", PGHelper.ConvertValueToStatement("O'Brien\r\n"));
             Assert.Equal(" now() ", PGHelper.ConvertValueToStatement("expression:now()"));
             Assert.Equal("2.5000", TestSupport.InGerman(() => PGHelper.ConvertValueToStatement(2.5m)));
             Assert.Equal("-42", PGHelper.ConvertValueToStatement(-42));

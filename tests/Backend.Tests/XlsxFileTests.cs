@@ -25,6 +25,7 @@ namespace Backend.Tests
             Assert.True(oSheet.FreezePanes(2, 1));
             Assert.True(oSheet.UnFreezePanes());
             Assert.True(oSheet.AutoSizeColumn(2), oSheet.ErrorText);
+            oSheet.Dispose();
             Assert.True(oFile.SaveAs(cFile));
             oFile.Dispose();
 
@@ -81,6 +82,8 @@ namespace Backend.Tests
 
             Assert.True(oFile.CreatePackage());
             IXlsxSheet oSheet = oFile.AddSheet("Data");
+            Assert.Equal(0, oSheet.NumRows);
+            Assert.Equal(0, oSheet.NumCols);
             Assert.Null(oFile.GetSheet(2));
             Assert.Equal(4, oFile.ErrorNumber);
             Assert.Equal("Invalid sheet 2!", oFile.ErrorText);

@@ -144,8 +144,8 @@ namespace  ObvaRo.Tools.AdsSQL
         {
             try
             {
-                // A new AdsConnection replaces any earlier one without closing it, so call Close()
-                // first when reconnecting.
+                // An earlier connection is closed before the new AdsConnection replaces it.
+                Close();
                 _oConnection = new AdsConnection();
                 _oConnection.ConnectionString = cConnString;
 
@@ -197,7 +197,7 @@ namespace  ObvaRo.Tools.AdsSQL
         {
             // No error handling here, unlike GetDataTable: exceptions, including a null or closed
             // connection, reach the caller.
-            var oDbCommand = new AdsCommand(cStatement, _oConnection);
+            using var oDbCommand = new AdsCommand(cStatement, _oConnection);
             int nRowsAffected;
 
             nRowsAffected = oDbCommand.ExecuteNonQuery();
@@ -236,24 +236,19 @@ namespace  ObvaRo.Tools.AdsSQL
 
         public DataTable GetDataTable(string cSelect)
         {
-            AdsDataReader oReader;
             DataTable oDataTable = null;
 
             try
             {
                 // Throws inside the try when no connection exists, so the error goes to the
                 // handler and null is returned.
-                AdsCommand oDbCommand = Connection.CreateCommand();
+                using AdsCommand oDbCommand = Connection.CreateCommand();
 
 
                 oDbCommand.CommandText = cSelect;
-                oReader = oDbCommand.ExecuteReader();
+                using AdsDataReader oReader = oDbCommand.ExecuteReader();
 	            oDataTable = new DataTable();
 		        oDataTable.Load(oReader);
-				// The reader and command are disposed only on success; if Load throws they are
-				// left to the garbage collector.
-				oReader.Dispose();
-				oDbCommand.Dispose();
             }
             catch (Exception ex)
             {

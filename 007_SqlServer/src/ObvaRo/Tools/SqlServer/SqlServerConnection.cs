@@ -128,6 +128,7 @@ namespace ObvaRo.Tools.SqlServer
         {
             try
             {
+                this.Close();
                 this._oConnection = new SqlConnection();
                 this._oConnection.ConnectionString = ConnString;
                 this._oConnection.Open();
@@ -172,11 +173,10 @@ namespace ObvaRo.Tools.SqlServer
         /// <returns>Number of Rows affected</returns>
         public int ExecuteStatement(string cStatement)
         {
-            SqlCommand oCommand;
             int affectedRows = -1;
             try
             {
-                oCommand = new SqlCommand(cStatement,this._oConnection);
+                using SqlCommand oCommand = new SqlCommand(cStatement,this._oConnection);
                 affectedRows = oCommand.ExecuteNonQuery();
             }
             catch (Exception oEx)
@@ -213,12 +213,11 @@ namespace ObvaRo.Tools.SqlServer
         /// <returns>DataTable with Values from Select</returns>
         public System.Data.DataTable GetDataTable(string cSelect)
         {
-            System.Data.SqlClient.SqlDataAdapter oAdapter;
             System.Data.DataSet oDataSet;
             System.Data.DataTable oResult = null;
             try
             {
-                oAdapter = new SqlDataAdapter(cSelect, this.Connection);
+                using SqlDataAdapter oAdapter = new SqlDataAdapter(cSelect, this.Connection);
                 oDataSet = new DataSet();
                 oAdapter.Fill(oDataSet);
                 oResult = oDataSet.Tables[0];
