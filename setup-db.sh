@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts MariaDB and PostgreSQL and creates the database summit and its user summituser in both,
-# with the password that 001_part's MySQLCheck uses, and in PostgreSQL the role summitreader that
+# with the password that Functions.MySQLCheck uses, and in PostgreSQL the role summitreader that
 # summituser may take. Run as root; safe to run again.
 set -e
 service mariadb start

@@ -1,5 +1,5 @@
 // Stand-in for the Advantage .NET data provider, which no registry serves: it hands the SQL on to
-// SQLite. Only the members that 002_AdsSQL calls are here.
+// SQLite. Only the members that ObvaRo.Tools.AdsSQL calls are here.
 using System;
 using System.Data;
 using System.Data.SQLite;
