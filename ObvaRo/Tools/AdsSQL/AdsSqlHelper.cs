@@ -22,7 +22,7 @@ namespace ObvaRo.Tools.AdsSQL
         static public string CreateInsertString(string cTable, ValuesList oFieldValues)
         {
             // Holds the column list first and, once the loop ends, the whole statement.
-            StringBuilder oUpdateBldr;
+            StringBuilder oInsertBldr;
             StringBuilder oInsertValueBldr;
             NamedValue oNamedValue;
             string cStatement;
@@ -43,7 +43,7 @@ namespace ObvaRo.Tools.AdsSQL
             // Table and field names go in unquoted and unescaped, so they must already be valid
             // identifiers.
             cStatement = string.Format("insert into {0} ( ", cTable);
-            oUpdateBldr = new StringBuilder(cStatement, 512);
+            oInsertBldr = new StringBuilder(cStatement, 512);
             oInsertValueBldr = new StringBuilder(512);
             var nLastField = oFieldValues.Count - 1;
             for (var nIndex = 0; nIndex <= nLastField; nIndex++)
@@ -56,20 +56,20 @@ namespace ObvaRo.Tools.AdsSQL
                 // ( 1, 'x' ) ".
                 if (nIndex < nLastField)
                 {
-                    oUpdateBldr.AppendFormat("{0}, ", oNamedValue.Name);
+                    oInsertBldr.AppendFormat("{0}, ", oNamedValue.Name);
                     oInsertValueBldr.AppendFormat("{0}, ", cValue);
                 }
                 else
                 {
-                    oUpdateBldr.AppendFormat("{0} ) ", oNamedValue.Name);
+                    oInsertBldr.AppendFormat("{0} ) ", oNamedValue.Name);
                     oInsertValueBldr.AppendFormat("{0} ) ", cValue);
                 }
             }
 
             // The values builder already ends with its own closing parenthesis.
-            oUpdateBldr.Append(" values ( ");
-            oUpdateBldr.Append(oInsertValueBldr);
-            cStatement = oUpdateBldr.ToString();
+            oInsertBldr.Append(" values ( ");
+            oInsertBldr.Append(oInsertValueBldr);
+            cStatement = oInsertBldr.ToString();
             return cStatement;
         }
 

@@ -27,12 +27,12 @@ namespace ObvaRo.Tools.Oracle
             String cFormat = string.Format("insert into {0} ( ", cTable);
             StringBuilder oResult = new StringBuilder(cFormat, 512);
             StringBuilder oValues = new StringBuilder(512);
-            int nCount = oFieldValues.Count - 1;
-            for (int nLoop = 0; nLoop <= nCount; nLoop++)
+            int nLastField = oFieldValues.Count - 1;
+            for (int nLoop = 0; nLoop <= nLastField; nLoop++)
             {
                 oValue = oFieldValues[nLoop];
                 String cValue = ConvertValueToStatement(oValue.Value);
-                if (nLoop < nCount)
+                if (nLoop < nLastField)
                 {
                     oResult.AppendFormat("{0}, ", oValue.Name);
                     oValues.AppendFormat("{0}, ", cValue);
@@ -57,14 +57,14 @@ namespace ObvaRo.Tools.Oracle
             NamedValue oValue;
             String cFormat = string.Format("update {0} set ", cTable);
             StringBuilder oResult = new StringBuilder(cFormat, 512);
-            int nCount = oFieldValues.Count - 1;
+            int nLastField = oFieldValues.Count - 1;
             int nLoop;
             string cValue = "";
-            for (nLoop = 0; nLoop <= nCount; nLoop++)
+            for (nLoop = 0; nLoop <= nLastField; nLoop++)
             {
                 oValue = oFieldValues[nLoop];
                 cValue = ConvertValueToStatement(oValue.Value);
-                if (nLoop < nCount)
+                if (nLoop < nLastField)
                 {
                     oResult.AppendFormat("{0} = {1}, ", oValue.Name, cValue);
                 }
@@ -158,10 +158,10 @@ namespace ObvaRo.Tools.Oracle
         public static string FixSQL(object oValue)
         {
             string cResult;
-            StringBuilder excmemosql = new StringBuilder(oValue.ToString());
-            excmemosql.Replace("'", "''");
-            excmemosql.Replace("\r\n", "\n");
-            cResult = excmemosql.ToString();
+            StringBuilder oBuilder = new StringBuilder(oValue.ToString());
+            oBuilder.Replace("'", "''");
+            oBuilder.Replace("\r\n", "\n");
+            cResult = oBuilder.ToString();
             return cResult;
         }
 

@@ -175,13 +175,13 @@ namespace ObvaRo.Tools.PostgreSQL
 
             try
             {
-                using NpgsqlDataAdapter oCommand = new NpgsqlDataAdapter(cSelect, Connection);
-                DataSet lDS = new DataSet();
+                using NpgsqlDataAdapter oAdapter = new NpgsqlDataAdapter(cSelect, Connection);
+                DataSet oDataSet = new DataSet();
 
-                oCommand.Fill(lDS);
-                oTable = lDS.Tables[0];
+                oAdapter.Fill(oDataSet);
+                oTable = oDataSet.Tables[0];
 
-                lDS = null;
+                oDataSet = null;
             }
             catch (Exception ex)
             {

@@ -42,14 +42,14 @@ namespace ObvaRo.Tools.SQLite
 			string cSql = string.Format("insert into {0} ( ", cTable);
             oBuilderFieldNames = new StringBuilder(cSql, 512);
             oBuilderValues = new StringBuilder(512);
-            // nCount is the last index, so the final field closes both lists with ")" instead of a
-            // comma; for fields a, b: "insert into t ( a, b )  values ( 'x', 2 ) ".
-            int nCount = oFieldValues.Count -1;
-            for (int nI = 0; nI <= nCount; nI++)
+            // The last field closes both lists with ")" instead of a comma; for fields a, b:
+            // "insert into t ( a, b )  values ( 'x', 2 ) ".
+            int nLastField = oFieldValues.Count -1;
+            for (int nI = 0; nI <= nLastField; nI++)
             {
                 variable = oFieldValues[nI];
                 string cValue = ConvertValueToStatement(variable.Value);
-                if (nI < nCount)
+                if (nI < nLastField)
                 {
                     oBuilderFieldNames.AppendFormat("{0}, ", variable.Name);
                     oBuilderValues.AppendFormat("{0}, ", cValue);
@@ -99,13 +99,13 @@ namespace ObvaRo.Tools.SQLite
 
             string cSql = string.Format("update {0} set ", cTable);
             oBuilderUpdate = new StringBuilder(cSql, 512);
-            int nCount = oFieldValues.Count - 1;
+            int nLastField = oFieldValues.Count - 1;
             string cValue = "";
-            for (int nI = 0; nI <= nCount; nI++)
+            for (int nI = 0; nI <= nLastField; nI++)
             {
                 variable = oFieldValues[nI];
                 cValue = ConvertValueToStatement(variable.Value);
-                if (nI < nCount)
+                if (nI < nLastField)
                 {
                     oBuilderUpdate.AppendFormat("{0} = {1}, ", variable.Name, cValue);
                 }
@@ -234,12 +234,12 @@ namespace ObvaRo.Tools.SQLite
         /// <returns>fixed string value</returns>
         public static string FixSQL(object oValue)
         {
-            string fixed_ = "";
+            string cFixed = "";
             // oValue.ToString() is used, so a null oValue throws here.
             StringBuilder oStrBuilder = new StringBuilder(oValue.ToString());
             oStrBuilder.Replace("'","''");
-            fixed_ = oStrBuilder.ToString();
-            return fixed_;
+            cFixed = oStrBuilder.ToString();
+            return cFixed;
         }
 
         /// <summary>

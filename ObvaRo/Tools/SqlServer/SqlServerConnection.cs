@@ -45,7 +45,7 @@ namespace ObvaRo.Tools.SqlServer
 
         /// </summary>
         /// <param name="cServer">Server Name</param>
-        /// <param name="cDatabasename">Database name</param>
+        /// <param name="cDatabaseName">Database name</param>
         /// <param name="cUser">Username</param>
         /// <param name="cPassword">Password</param>
         public SqlServerConnection(string cServer, string cDatabaseName, string cUser, string cPassword)

@@ -23,7 +23,7 @@ namespace ObvaRo.Tools.SqlServer
             StringBuilder oValueSB;
             string cSql;
             string cParameter;
-            int nParameters = 0;
+            int nLastParameter = 0;
             int nCountPars;
             if (string.IsNullOrEmpty(cTable))
             {
@@ -36,18 +36,18 @@ namespace ObvaRo.Tools.SqlServer
             cSql = string.Format("insert into {0} ( ", cTable);
             oSb = new StringBuilder(cSql, 512);
             oValueSB = new StringBuilder(512); // for the values part of the statement
-            nParameters = oFieldValues.Count - 1;
+            nLastParameter = oFieldValues.Count - 1;
 
             // add the field names to the statement now
 
-            for (nCountPars = 0; nCountPars <= nParameters; nCountPars++)
+            for (nCountPars = 0; nCountPars <= nLastParameter; nCountPars++)
             {
                 oNamedValue = oFieldValues[nCountPars];
                 cParameter = ConvertValueToStatement(oNamedValue.Value);
                 // format the statement depending by the number of
                 // parameters that should be added
                 //    ( F1, F2, F3 ) values ( V1, V2, V3 )
-                if ((nCountPars < nParameters))
+                if ((nCountPars < nLastParameter))
                 {
                     oSb.AppendFormat("{0}, ", oNamedValue.Name);
                     oValueSB.AppendFormat("{0}, ", cParameter);
@@ -75,7 +75,7 @@ namespace ObvaRo.Tools.SqlServer
             StringBuilder oSb;
             string cSql;
             string cParameter = "";
-            int nParameters = 0;
+            int nLastParameter = 0;
             int nCountPars;
             if (string.IsNullOrEmpty(cTable))
             {
@@ -91,15 +91,15 @@ namespace ObvaRo.Tools.SqlServer
             }
             cSql = string.Format("update {0} set ", cTable);
             oSb = new StringBuilder(cSql, 512);
-            nParameters = oFieldValues.Count - 1;
+            nLastParameter = oFieldValues.Count - 1;
 
             // add the field names to the statement now
 
-            for (nCountPars = 0; nCountPars <= nParameters; nCountPars++)
+            for (nCountPars = 0; nCountPars <= nLastParameter; nCountPars++)
             {
                 oNamedValue = oFieldValues[nCountPars];
                 cParameter = ConvertValueToStatement(oNamedValue.Value);
-                if ((nCountPars < nParameters))
+                if ((nCountPars < nLastParameter))
                 {
                     oSb.AppendFormat("{0}.\"{1}\" = {2}, ", cTable, oNamedValue.Name, cParameter);
                 }

@@ -252,7 +252,7 @@ namespace ObvaRo.Tools.XlsxFile
 			else
 				try
 				{
-					oSheet = new XlsxSheet(_oPackage.Workbook.Worksheets.Add(cSheetName)); ;
+					oSheet = new XlsxSheet(_oPackage.Workbook.Worksheets.Add(cSheetName));
 				}
 				catch (Exception oException)
 				{
